@@ -26,6 +26,13 @@ namespace SBFastGraphics.Internal
             void TearDown();
         }
 
+        /// <summary>
+        /// A named brush or bitmap, set up with the factories and render target it is drawn with.
+        /// </summary>
+        internal interface IResource : ILifetime<ResourceContext>
+        {
+        }
+
         internal interface IBrush : IResource
         {
             /// <summary>
