@@ -13,7 +13,7 @@ namespace SBFastGraphics.Internal
     internal abstract class BaseBitmap : BaseResource, IBitmap
     {
         /// <summary>
-        /// Decoding happens only from the Nothing state, so repeated Setup calls after the target
+        /// Decoding happens only from the Uninitialized state, so repeated Setup calls after the target
         /// changes rebuild only the D2D bitmap.
         /// </summary>
         private BitmapState m_state;
@@ -37,7 +37,7 @@ namespace SBFastGraphics.Internal
         {
             base.Setup(ctx);
 
-            if (m_state == BitmapState.Nothing)
+            if (m_state == BitmapState.Uninitialized)
             {
                 try
                 {
