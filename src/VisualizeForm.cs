@@ -339,6 +339,7 @@ namespace SBFastGraphics.Internal
 			var textBlock = m_storage.Renderable.Find<TextBlock>(msg.Name);
 			if (textBlock != null)
 			{
+				textBlock.Opacity = msg.Opacity;
 				textBlock.X = msg.X;
 				textBlock.Y = msg.Y;
 			}
