@@ -328,8 +328,10 @@ namespace SBFastGraphics.Internal
 		private void ProcessMessage_WindowSize(ref WindowSize msg)
 		{
 			// Any requested size is clamped up to the 100 x 100 minimum, so zero or negative
-			// values give the minimum window.
+			// values give the minimum window; every shape and resource is removed.
 			Size = new Size(Math.Max(MinimumSize.Width, msg.Width), Math.Max(MinimumSize.Height, msg.Height));
+			m_storage.Renderable.RemoveAll();
+			m_storage.Resource.RemoveAll();
 		}
 
 		private void ProcessMessage_MoveTextBlock(ref MoveTextBlock msg)
