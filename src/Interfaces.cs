@@ -36,8 +36,8 @@ namespace SBFastGraphics.Internal
         internal interface IBrush : IResource
         {
             /// <summary>
-            /// Returns the brush fitted to the box from (x0, y0) to (x1, y1); callers treat a null
-            /// result differently.
+            /// Returns the brush fitted to the box from (x0, y0) to (x1, y1), or null while it has
+            /// nothing to draw with; callers then use the default brush.
             /// </summary>
             Brush Adjust(float x0, float y0, float x1, float y1);
         }

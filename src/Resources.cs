@@ -66,7 +66,7 @@ namespace SBFastGraphics.Internal
                     , y
                     , x + width
                     , y + height
-                ))
+                ) ?? m_brush)
                 ;
             // The opacity is set on the brush instance itself, and a shared brush keeps this value
             // until the next caller sets its own.
