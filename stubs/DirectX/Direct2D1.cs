@@ -273,26 +273,32 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         }
 
         /// <summary>
-        /// A brush over the frame that gives each pixel the colour at the gradient position that
+        /// A brush over the area that gives each pixel the colour at the gradient position that
         /// <paramref name="position"/> finds for the pixel's centre.
         /// </summary>
-        internal Gdi.Brush Paint(Gdi.Size frame, float opacity, Func<float, float, float> position)
+        internal Gdi.Brush Paint(Gdi.Rectangle area, float opacity, Func<float, float, float> position)
         {
-            var colors = Enumerable.Range(0, 256).Select(i => ColorAt(i / 255f).ToGdi(opacity).ToArgb()).ToArray();
-            var pixels = new int[frame.Width * frame.Height];
-            for (var y = 0; y < frame.Height; ++y)
+            if (area.Width <= 0 || area.Height <= 0)
             {
-                for (var x = 0; x < frame.Width; ++x)
+                return new Gdi.SolidBrush(Gdi.Color.Transparent);
+            }
+            var colors = Enumerable.Range(0, 256).Select(i => ColorAt(i / 255f).ToGdi(opacity).ToArgb()).ToArray();
+            var pixels = new int[area.Width * area.Height];
+            for (var y = 0; y < area.Height; ++y)
+            {
+                for (var x = 0; x < area.Width; ++x)
                 {
-                    pixels[y * frame.Width + x] = colors[(int)Math.Round(Extend(position(x + 0.5f, y + 0.5f)) * 255)];
+                    pixels[y * area.Width + x] = colors[(int)Math.Round(Extend(position(area.X + x + 0.5f, area.Y + y + 0.5f)) * 255)];
                 }
             }
-            using (var bitmap = new Gdi.Bitmap(frame.Width, frame.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            using (var bitmap = new Gdi.Bitmap(area.Width, area.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
-                var data = bitmap.LockBits(new Gdi.Rectangle(Gdi.Point.Empty, frame), ImageLockMode.WriteOnly, bitmap.PixelFormat);
+                var data = bitmap.LockBits(new Gdi.Rectangle(Gdi.Point.Empty, area.Size), ImageLockMode.WriteOnly, bitmap.PixelFormat);
                 Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
                 bitmap.UnlockBits(data);
-                return new Gdi.TextureBrush(bitmap);
+                var texture = new Gdi.TextureBrush(bitmap);
+                texture.TranslateTransform(area.X, area.Y);
+                return texture;
             }
         }
 
@@ -350,9 +356,9 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         }
 
         /// <summary>
-        /// A System.Drawing brush that paints as this brush does over a frame of the given size.
+        /// A System.Drawing brush that paints as this brush does, at least over the given area.
         /// </summary>
-        internal abstract Gdi.Brush ToGdi(Gdi.Size frame);
+        internal abstract Gdi.Brush ToGdi(Gdi.Rectangle area);
     }
 
     public sealed class SolidColorBrush : Brush
@@ -364,7 +370,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
             m_color = color;
         }
 
-        internal override Gdi.Brush ToGdi(Gdi.Size frame)
+        internal override Gdi.Brush ToGdi(Gdi.Rectangle area)
         {
             return new Gdi.SolidBrush(m_color.ToGdi(Opacity));
         }
@@ -388,12 +394,12 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         /// A pixel's position is its projection on the line from the start point (0) to the end
         /// point (1).
         /// </summary>
-        internal override Gdi.Brush ToGdi(Gdi.Size frame)
+        internal override Gdi.Brush ToGdi(Gdi.Rectangle area)
         {
             var s = StartPoint;
             var dx = EndPoint.X - s.X;
             var dy = EndPoint.Y - s.Y;
-            return m_stops.Paint(frame, Opacity, (x, y) => ((x - s.X) * dx + (y - s.Y) * dy) / (dx * dx + dy * dy));
+            return m_stops.Paint(area, Opacity, (x, y) => ((x - s.X) * dx + (y - s.Y) * dy) / (dx * dx + dy * dy));
         }
     }
 
@@ -419,7 +425,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         /// A pixel's position t is the one whose ellipse, the brush's own scaled by t about the
         /// gradient origin, passes through it: 0 at the origin, 1 on the brush's ellipse.
         /// </summary>
-        internal override Gdi.Brush ToGdi(Gdi.Size frame)
+        internal override Gdi.Brush ToGdi(Gdi.Rectangle area)
         {
             // In units of the radii, from the centre: the origin f, and d from f to the pixel;
             // t solves |f + d / t| = 1.
@@ -428,7 +434,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
             var ry = RadiusY;
             var fx = GradientOriginOffset.X / rx;
             var fy = GradientOriginOffset.Y / ry;
-            return m_stops.Paint(frame, Opacity, (x, y) =>
+            return m_stops.Paint(area, Opacity, (x, y) =>
             {
                 var dx = (x - c.X) / rx - fx;
                 var dy = (y - c.Y) / ry - fy;
@@ -524,25 +530,26 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
 
         public void DrawLine(Point2F firstPoint, Point2F secondPoint, Brush brush, float strokeWidth)
         {
-            Stroke(brush, strokeWidth, pen => m_graphics.DrawLine(pen, firstPoint.ToGdi(), secondPoint.ToGdi()));
+            var bounds = Gdi.RectangleF.FromLTRB(firstPoint.X, firstPoint.Y, secondPoint.X, secondPoint.Y);
+            Stroke(brush, strokeWidth, bounds, pen => m_graphics.DrawLine(pen, firstPoint.ToGdi(), secondPoint.ToGdi()));
         }
 
         public void DrawRectangle(RectF rect, Brush brush, float strokeWidth)
         {
             var r = rect.ToGdi();
-            Stroke(brush, strokeWidth, pen => m_graphics.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height));
+            Stroke(brush, strokeWidth, r, pen => m_graphics.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height));
         }
 
         public void FillRectangle(RectF rect, Brush brush)
         {
-            Fill(brush, gdiBrush => m_graphics.FillRectangle(gdiBrush, rect.ToGdi()));
+            Fill(brush, rect.ToGdi(), 0, gdiBrush => m_graphics.FillRectangle(gdiBrush, rect.ToGdi()));
         }
 
         public void DrawRoundedRectangle(RoundedRect roundedRect, Brush brush, float strokeWidth)
         {
             using (var path = roundedRect.ToPath())
             {
-                Stroke(brush, strokeWidth, pen => m_graphics.DrawPath(pen, path));
+                Stroke(brush, strokeWidth, roundedRect.Rect.ToGdi(), pen => m_graphics.DrawPath(pen, path));
             }
         }
 
@@ -550,18 +557,18 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         {
             using (var path = roundedRect.ToPath())
             {
-                Fill(brush, gdiBrush => m_graphics.FillPath(gdiBrush, path));
+                Fill(brush, roundedRect.Rect.ToGdi(), 0, gdiBrush => m_graphics.FillPath(gdiBrush, path));
             }
         }
 
         public void DrawEllipse(Ellipse ellipse, Brush brush, float strokeWidth)
         {
-            Stroke(brush, strokeWidth, pen => m_graphics.DrawEllipse(pen, ellipse.ToGdi()));
+            Stroke(brush, strokeWidth, ellipse.ToGdi(), pen => m_graphics.DrawEllipse(pen, ellipse.ToGdi()));
         }
 
         public void FillEllipse(Ellipse ellipse, Brush brush)
         {
-            Fill(brush, gdiBrush => m_graphics.FillEllipse(gdiBrush, ellipse.ToGdi()));
+            Fill(brush, ellipse.ToGdi(), 0, gdiBrush => m_graphics.FillEllipse(gdiBrush, ellipse.ToGdi()));
         }
 
         /// <summary>
@@ -574,7 +581,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
             using (var format = new Gdi.StringFormat((options == DrawTextOptions.Clip) ? 0 : Gdi.StringFormatFlags.NoClip))
             {
                 var box = new Gdi.RectangleF(origin.X, origin.Y, textLayout.MaxWidth, textLayout.MaxHeight);
-                Fill(defaultForegroundBrush, gdiBrush => m_graphics.DrawString(textLayout.Text, font, gdiBrush, box, format));
+                Fill(defaultForegroundBrush, box, 0, gdiBrush => m_graphics.DrawString(textLayout.Text, font, gdiBrush, box, format));
             }
         }
 
@@ -588,17 +595,27 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
             }
         }
 
-        private void Fill(Brush brush, Action<Gdi.Brush> draw)
+        /// <summary>
+        /// Draws with the brush, which need paint only the pixels of the frame within the margin
+        /// around the bounds.
+        /// </summary>
+        private void Fill(Brush brush, Gdi.RectangleF bounds, float margin, Action<Gdi.Brush> draw)
         {
-            using (var gdiBrush = brush.ToGdi(m_frame.Size))
+            var area = Gdi.Rectangle.FromLTRB(
+                (int)Math.Floor(Math.Min(bounds.Left, bounds.Right) - margin),
+                (int)Math.Floor(Math.Min(bounds.Top, bounds.Bottom) - margin),
+                (int)Math.Ceiling(Math.Max(bounds.Left, bounds.Right) + margin),
+                (int)Math.Ceiling(Math.Max(bounds.Top, bounds.Bottom) + margin));
+            area.Intersect(new Gdi.Rectangle(Gdi.Point.Empty, m_frame.Size));
+            using (var gdiBrush = brush.ToGdi(area))
             {
                 draw(gdiBrush);
             }
         }
 
-        private void Stroke(Brush brush, float strokeWidth, Action<Gdi.Pen> draw)
+        private void Stroke(Brush brush, float strokeWidth, Gdi.RectangleF bounds, Action<Gdi.Pen> draw)
         {
-            Fill(brush, gdiBrush =>
+            Fill(brush, bounds, strokeWidth + 1, gdiBrush =>
             {
                 using (var pen = new Gdi.Pen(gdiBrush, strokeWidth))
                 {
