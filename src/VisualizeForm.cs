@@ -261,12 +261,11 @@ namespace SBFastGraphics.Internal
 		}
 
 		/// <summary>
-		/// Uses the outer form size, including the border, not the client area; MinimumSize keeps
-		/// both values positive.
+		/// Uses the client area, without the border, which is where the target draws.
 		/// </summary>
 		private SizeU GetPixelSize()
 		{
-			return new SizeU((uint) Width, (uint) Height);
+			return new SizeU((uint) ClientSize.Width, (uint) ClientSize.Height);
 		}
 
 		/// <summary>

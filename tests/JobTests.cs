@@ -34,6 +34,11 @@ namespace SBFastGraphics.Tests
 
             FastWindow.WindowSize(400, 300);
             Window.AssertBrightestRed(0, 0, 150, 18, 255);
+
+            // Drawn pixel for pixel into the client area, which is smaller than the window.
+            FastWindow.FilledRectangle("corner", "", 1, 340, 220, 40, 40);
+            Window.AssertPixel(345, 225, Window.White);
+            Window.AssertPixel(335, 215, Window.Black);
         }
 
         [Fact]

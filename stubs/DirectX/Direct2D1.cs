@@ -464,7 +464,8 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         protected void SetSize(SizeU size)
         {
             m_frame?.Dispose();
-            m_frame = new Gdi.Bitmap((int)size.Width, (int)size.Height);
+            // A minimized window's client area is 0 x 0, which Direct2D takes and a Bitmap does not.
+            m_frame = new Gdi.Bitmap(Math.Max(1, (int)size.Width), Math.Max(1, (int)size.Height));
         }
 
         public void BeginDraw()
@@ -475,7 +476,8 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
         }
 
         /// <summary>
-        /// Shows the frame in the target's window, if that window is still there.
+        /// Shows the frame in the target's window, if that window is still there, stretched to its
+        /// client area as Direct2D does when the two sizes differ.
         /// </summary>
         public void EndDraw()
         {
@@ -486,7 +488,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.Direct2D1
             {
                 using (var graphics = window.CreateGraphics())
                 {
-                    graphics.DrawImageUnscaled(m_frame, 0, 0);
+                    graphics.DrawImage(m_frame, window.ClientRectangle);
                 }
             }
         }
