@@ -85,7 +85,7 @@ namespace SBFastGraphics.Internal
 			m_dw = DWriteFactory.CreateFactory(DWriteFactoryType.Isolated);
 			m_if = ImagingFactory.Create();
 			// The timer fires once the message loop is running; StartUpTick then takes over and
-			// does not return until a Terminate message arrives.
+			// does not return until a Terminate message arrives or the window is closed.
 			m_startUpTimer = new Timer { Interval = 8 };
 			m_startUpTimer.Tick += StartUpTick;
 			m_startUpTimer.Enabled = true;
@@ -211,6 +211,15 @@ namespace SBFastGraphics.Internal
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+		}
+
+		/// <summary>
+		/// Closing the window with its close button ends the loop, as a Terminate message does.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			m_terminate = true;
 		}
 
 		/// <summary>

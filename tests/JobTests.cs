@@ -254,6 +254,12 @@ namespace SBFastGraphics.Tests
 
             FastWindow.WindowBackground("#00FF00");
             Window.AssertPixel(50, 50, Window.Green);
+
+            // The close button ends the render loop and its thread as well.
+            var form = Window.Form;
+            form.Invoke(new Action(form.Close));
+            Assert.True(Window.WaitUntil(() => form.IsDisposed));
+            FastWindow.Terminate();
         }
 
         [Fact]
