@@ -72,11 +72,15 @@ namespace SBFastGraphics.Internal
             if (this.TextLayout == null)
             {
                 // A null message becomes an empty string, so the layout call never receives null.
-                this.TextLayout = ctx.DirectWrite.CreateTextLayout(this.Message.DefaultTo("")
-                    , ctx.DirectWrite.CreateTextFormat(this.FontFamily.DefaultTo("Courier New"), Math.Max(4f, this.FontSize))
-                    , this.Width
-                    , this.Height
-                );
+                // The layout keeps what it needs of the text format, which is disposed here.
+                using (var textFormat = ctx.DirectWrite.CreateTextFormat(this.FontFamily.DefaultTo("Courier New"), Math.Max(4f, this.FontSize)))
+                {
+                    this.TextLayout = ctx.DirectWrite.CreateTextLayout(this.Message.DefaultTo("")
+                        , textFormat
+                        , this.Width
+                        , this.Height
+                    );
+                }
             }
         }
 

@@ -32,7 +32,7 @@ namespace Microsoft.WindowsAPICodePack.DirectX.DirectWrite
         }
     }
 
-    public sealed class TextFormat
+    public sealed class TextFormat : IDisposable
     {
         internal readonly string FontFamilyName;
         internal readonly float FontSize;
@@ -41,6 +41,13 @@ namespace Microsoft.WindowsAPICodePack.DirectX.DirectWrite
         {
             FontFamilyName = fontFamilyName;
             FontSize = fontSize;
+        }
+
+        /// <summary>
+        /// A layout keeps using the family and size after this, as DirectWrite's layout does.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
