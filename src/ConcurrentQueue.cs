@@ -149,6 +149,8 @@ namespace SBFastGraphics.Internal
                 {
                     m_queue.Enqueue(t);
                 }
+                // Wakes the threads blocked in the timed DetachQueue, as Enqueue does.
+                Monitor.PulseAll(m_lock);
             }
         }
 
