@@ -26,11 +26,13 @@ namespace SBFastGraphics.Internal
         protected override Stream GetBitmapStream()
         {
             string url = URL;
-            var web = new System.Net.WebClient();
-            // Downloads the whole image synchronously into memory; failures are caught as Failed
-            // by BaseBitmap.Setup.
-            var data = web.DownloadData(url);
-            return new MemoryStream(data);
+            using (var web = new System.Net.WebClient())
+            {
+                // Downloads the whole image synchronously into memory; failures are caught as
+                // Failed by BaseBitmap.Setup.
+                var data = web.DownloadData(url);
+                return new MemoryStream(data);
+            }
         }
 
         /// <summary>
