@@ -17,11 +17,9 @@ namespace SBFastGraphics.Internal
         private static readonly CultureInfo s_culture = CultureInfo.InvariantCulture;
 
         /// <summary>
-        /// Matches "#" plus 6 hex digits, or 8 when alpha comes first. The commas inside the
-        /// classes also match a literal comma, which can give a match that ParseAsHex turns into
-        /// its default.
+        /// Matches "#" plus 6 hex digits, or 8 when alpha comes first.
         /// </summary>
-        private static readonly Regex s_colorMatch = new Regex(@"^\#(?<a>[0-9,a-f,A-F]{2})?(?<c>[0-9,a-f,A-F]{6})$", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+        private static readonly Regex s_colorMatch = new Regex(@"^\#(?<a>[0-9a-fA-F]{2})?(?<c>[0-9a-fA-F]{6})$", RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
         public static ColorF ParseAsColor(this string s)
         {
