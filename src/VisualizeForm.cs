@@ -152,7 +152,7 @@ namespace SBFastGraphics.Internal
 			}
 		}
 
-		private void IsDirty()
+		private void MarkDirty()
 		{
 			m_isDirty = true;
 		}
@@ -404,7 +404,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_RemoveResource(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -414,7 +414,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_RemoveAllResources(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -424,7 +424,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_Remove(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -434,7 +434,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_RemoveAll(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -444,7 +444,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_WindowSize(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -454,7 +454,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_WindowBackground(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -464,7 +464,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -474,7 +474,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -484,7 +484,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -494,7 +494,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -504,7 +504,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -514,7 +514,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -524,7 +524,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -534,7 +534,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -544,7 +544,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddRenderable(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -554,7 +554,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_MoveTextBlock(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -564,7 +564,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddResource(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -574,7 +574,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddResource(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -584,7 +584,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddResource(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -594,7 +594,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddResource(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -604,7 +604,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						AddResource(msg.Name, msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -614,7 +614,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_GradientStop(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
@@ -624,7 +624,7 @@ namespace SBFastGraphics.Internal
 					if (msg != null)
 					{
 						ProcessMessage_Terminate(ref msg);
-						IsDirty();
+						MarkDirty();
 					}
 					break;
 				}
