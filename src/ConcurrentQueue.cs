@@ -62,9 +62,9 @@ namespace SBFastGraphics.Internal
         }
 
         /// <summary>
-        /// Detachs and prepares the queue for batch processing.
+        /// Detaches and prepares the queue for batch processing.
         /// </summary>
-        /// <param name="queue">The queue otuput.</param>
+        /// <param name="queue">The queue output.</param>
         /// <returns>true if there are items in queue, false otherwise.</returns>
         private bool DetachQueue_NoLock(out Queue<T> queue)
         {
@@ -82,9 +82,9 @@ namespace SBFastGraphics.Internal
         }
 
         /// <summary>
-        /// Detachs and prepares the queue for batch processing.
+        /// Detaches and prepares the queue for batch processing.
         /// </summary>
-        /// <param name="queue">The queue otuput.</param>
+        /// <param name="queue">The queue output.</param>
         /// <returns>true if there are items in queue, false otherwise.</returns>
         public bool DetachQueue(out Queue<T> queue)
         {
@@ -95,12 +95,12 @@ namespace SBFastGraphics.Internal
         }
 
         /// <summary>
-        /// Detachs and prepares the queue for batch processing. Blocks if empty.
+        /// Detaches and prepares the queue for batch processing. Blocks if empty.
         /// </summary>
-        /// <param name="timoutInMilliseconds">The timout in milliseconds.</param>
-        /// <param name="queue">The queue otuput.</param>
-        /// <returns>true if there are items in queue, false time outs.</returns>
-        public bool DetachQueue(int timoutInMilliseconds, out Queue<T> queue)
+        /// <param name="timeoutInMilliseconds">The timeout in milliseconds.</param>
+        /// <param name="queue">The queue output.</param>
+        /// <returns>true if there are items in queue, false if it times out.</returns>
+        public bool DetachQueue(int timeoutInMilliseconds, out Queue<T> queue)
         {
             lock (m_lock)
             {
@@ -113,7 +113,7 @@ namespace SBFastGraphics.Internal
                 // 1020 waits again for only 30 ms more.
                 var startTime = s_timer.ElapsedMilliseconds;
                 var time = startTime;
-                var stopTime = timoutInMilliseconds + startTime;
+                var stopTime = timeoutInMilliseconds + startTime;
 
                 // Monitor.Wait returns false on timeout, which ends the loop; a wake that finds
                 // the queue empty, because another consumer took it, recomputes the remaining time
