@@ -25,12 +25,11 @@ namespace SBFastGraphics.Internal
         /// <returns>The stream.</returns>
         protected override Stream GetBitmapStream()
         {
-            string url = URL;
             using (var web = new System.Net.WebClient())
             {
                 // Downloads the whole image synchronously into memory; failures are caught as
                 // Failed by BaseBitmap.Setup.
-                var data = web.DownloadData(url);
+                var data = web.DownloadData(URL);
                 return new MemoryStream(data);
             }
         }
@@ -39,11 +38,11 @@ namespace SBFastGraphics.Internal
         /// Initializes a new instance of the <see cref="LoadBitmapFromUrl"/> class.
         /// </summary>
         /// <param name="name">The name.</param>
-        /// <param name="uRL">The URL.</param>
-        public LoadBitmapFromUrl(string name, string uRL)
+        /// <param name="url">The URL.</param>
+        public LoadBitmapFromUrl(string name, string url)
         {
             Name = name;
-            URL = uRL;
+            URL = url;
         }
 
         /// <summary>
