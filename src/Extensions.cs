@@ -29,19 +29,19 @@ namespace SBFastGraphics.Internal
 
             var a = 1.0f;
 
-            if (m.Groups["a"] is Group g && g.Success)
+            if (m.Groups["a"] is Group alpha && alpha.Success)
             {
                 // For example, an alpha of "80" is 128, and 128 / 255 gives about 0.5.
-                a = g.Value.ParseAsHex(0xff) / (255.0f);
+                a = alpha.Value.ParseAsHex(0xff) / (255.0f);
             }
 
             var c = m.Groups["c"].Value.ParseAsHex();
             // For example, c = 0x336699 gives red 0x33 = 51, so 51 / 255 = 0.2.
             var r = ((c >> 16) & 0xff) / (255.0f);
-            var g1 = ((c >> 8) & 0xff) / (255.0f);
+            var g = ((c >> 8) & 0xff) / (255.0f);
             var b = ((c >> 0) & 0xff) / (255.0f);
 
-            return new ColorF(r, g1, b, a);
+            return new ColorF(r, g, b, a);
         }
 
         public static TEnum ParseAsEnum<TEnum>(this string s, TEnum defaultValue = default(TEnum) ) where TEnum: struct
