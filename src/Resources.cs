@@ -10,10 +10,6 @@ namespace SBFastGraphics.Internal
     /// </summary>
     internal class RenderContext
     {
-        /// <summary>
-        /// Direct2D and DirectWrite are each assigned twice in the constructor; the second
-        /// assignment stores the same value again.
-        /// </summary>
         public readonly D2DFactory Direct2D;
         public readonly DWriteFactory DirectWrite;
         public readonly RenderTarget Target;
@@ -30,8 +26,6 @@ namespace SBFastGraphics.Internal
             this.Direct2D = direct2D;
             this.DirectWrite = directWrite;
             this.Target = target;
-            this.DirectWrite = directWrite;
-            this.Direct2D = direct2D;
             m_brush = brush;
             m_resources = resources;
         }
