@@ -175,7 +175,6 @@ namespace SBFastGraphics.Internal
 			if (resources != null)
 			{
 				var renderTarget = resources.RenderTarget;
-				var coloredBrush = resources.DefaultBrush;
 				renderTarget.BeginDraw();
 				try
 				{
@@ -195,7 +194,7 @@ namespace SBFastGraphics.Internal
 							using (var textFormat = m_dw.CreateTextFormat("Courier New", 16))
 							using (var textLayout = m_dw.CreateTextLayout("{0:0.00}s, #{1:0}, {2:0}FPS".FormatWith(elapsedTime, m_frameCount - 60, (m_frameCount - 60)/elapsedTime), textFormat, Width, Height))
 							{
-								renderTarget.DrawTextLayout(new Point2F(), textLayout, coloredBrush);
+								renderTarget.DrawTextLayout(new Point2F(), textLayout, resources.DefaultBrush);
 							}
 						}
 					}
