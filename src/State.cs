@@ -16,8 +16,8 @@ namespace SBFastGraphics.Internal
     {
         private Thread m_render_thread;
         /// <summary>
-        /// A concurrent queue lets script threads post messages while the render thread drains
-        /// them, with no lock.
+        /// Script threads post messages to this queue under its lock, while the render thread takes
+        /// them a batch at a time.
         /// </summary>
         private readonly ConcurrentQueue<IMessage> m_shared_messageQueue = new ConcurrentQueue<IMessage>();
 
