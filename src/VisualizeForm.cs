@@ -186,16 +186,14 @@ namespace SBFastGraphics.Internal
 					{
 						r.Render();
 					}
+					if (m_stopWatch.IsRunning)
 					{
-						if (m_stopWatch.IsRunning)
+						// The text format is created for each frame and disposed with its layout;
+						// the layout box takes the form size in pixels.
+						using (var textFormat = m_dw.CreateTextFormat("Courier New", 16))
+						using (var textLayout = m_dw.CreateTextLayout("{0:0.00}s, #{1:0}, {2:0}FPS".FormatWith(elapsedTime, m_frameCount - 60, (m_frameCount - 60)/elapsedTime), textFormat, Width, Height))
 						{
-							// The text format is created for each frame and disposed with its layout;
-							// the layout box takes the form size in pixels.
-							using (var textFormat = m_dw.CreateTextFormat("Courier New", 16))
-							using (var textLayout = m_dw.CreateTextLayout("{0:0.00}s, #{1:0}, {2:0}FPS".FormatWith(elapsedTime, m_frameCount - 60, (m_frameCount - 60)/elapsedTime), textFormat, Width, Height))
-							{
-								renderTarget.DrawTextLayout(new Point2F(), textLayout, resources.DefaultBrush);
-							}
+							renderTarget.DrawTextLayout(new Point2F(), textLayout, resources.DefaultBrush);
 						}
 					}
 				}
