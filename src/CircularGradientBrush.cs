@@ -71,14 +71,14 @@ namespace SBFastGraphics.Internal
         /// <returns>The brush.</returns>
         protected override Brush CreateBrush()
         {
-            using (var color = CreateGradientStopCollection(ExtendMode))
+            using (var stops = CreateGradientStopCollection(ExtendMode))
             {
                 // The centre and radii given here are placeholders that Adjust overwrites for each
                 // area drawn.
                 return Context.Target.CreateRadialGradientBrush(
                     new RadialGradientBrushProperties(new Point2F(0.5f, 0.5f),
                         new Point2F(OffsetX, OffsetY), 1, 1),
-                        color);
+                        stops);
             }
         }
 
